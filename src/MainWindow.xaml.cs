@@ -22,7 +22,7 @@ using System.Windows.Data;
 using System.Windows.Input;
 using Microsoft.Win32;
 using Namespace1.Domain;
-using Namespace1.Domain.Constant;
+using static Namespace1.Domain.Constant;
 using Namespace1.Infrastructure;
 using Namespace1.Properties;
 
