@@ -13,10 +13,12 @@ using IFilterTextReader.Exceptions;
 
 namespace IFilterTextReader;
 
+/// <summary>
+/// The default (0) reads with no time limit.
+/// </summary>
 public enum FilterReaderTimeout
 {
-    NoTimeout,
-    TimeoutWithException
+    TimeoutWithException = 1
 }
 
 public class FilterReaderOptions
