@@ -13,7 +13,7 @@ using static Namespace1.Domain.Constant;
 
 namespace Namespace1.Tests;
 
-public class SearchTests
+public class SearchTests : IDisposable
 {
     static SearchTests()
     {
@@ -22,6 +22,11 @@ public class SearchTests
     }
 
     private readonly string _searchLocation = Directory.CreateTempSubdirectory().FullName + "/";
+
+    public void Dispose()
+    {
+        Directory.Delete(_searchLocation, true);
+    }
 
     private void MakeFile(string relativePath, string text, Encoding? encoding = null)
     {
