@@ -129,12 +129,14 @@ public class SearchTests : IDisposable
     }
 
     [Fact]
-    public void ZipContents_AreSkipped()
+    public void ZipContents_AreSkipped_ButANameHitIsListed()
     {
         MakeFile("a.zip", "word");
         MakeFile("b.dat", "word");
+        MakeFile("word.zip", "word");
 
         Assert.Equal(["b.dat[]|[word]|"], Search("word", searchTarget: SearchTarget.ファイル内のみ));
+        Assert.Equal(["b.dat[]|[word]|", "[word].zip|[]|"], Search("word"));
     }
 
     [Fact]

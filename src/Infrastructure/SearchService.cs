@@ -17,7 +17,7 @@ namespace Namespace1.Infrastructure;
 public class SearchService
 {
     /// <summary>
-    /// Files with these extensions are rejected before their contents are read.
+    /// The contents of files with these extensions are not read; their paths are still searched.
     /// </summary>
     public static readonly List<string> FileNaiZyogaiKakutyousiList = [".zip"];
     /// <summary>
@@ -82,12 +82,8 @@ public class SearchService
             {
 
                 var fileInfo = fileOrFolder as FileInfo;
-                if (fileInfo != null && searchWord != "")
+                if (fileInfo != null && searchWord != "" && !FileNaiZyogaiKakutyousiList.Contains(extension))
                 {
-                    if (FileNaiZyogaiKakutyousiList.Contains(extension))
-                    {
-                        return [];
-                    }
                     // .txt and .md files skip the IFilter and go straight to plain reading.
                     if (extension != ".txt" && extension != ".md")
                     {
