@@ -245,7 +245,9 @@ public partial class MainWindow : Window
             // 以下の行を書かないと、以下のエラーが発生する模
             //System.NotSupportedException: このコレクションはスレッド対応ではありません
             // 現在のスレッド以外のタスクからも更新できるようにする
-            BindingOperations.EnableCollectionSynchronization(viewModels, new object());
+            // 追加する側も同じロックを取る
+            object viewModelsLock = new object();
+            BindingOperations.EnableCollectionSynchronization(viewModels, viewModelsLock);
 
             // Binding a new collection clears the previous results from the grid.
             ResultDataGrid.ItemsSource = viewModels;
@@ -260,7 +262,10 @@ public partial class MainWindow : Window
                     subete1++;
                     foreach (var viewModel in SearchService.Search(fileOrFolder, searchLocation, searchWord, stringSearchZyouken1, kakutyousiList, searchTarget1, isGitSystemFolderNaiZyogai))
                     {
-                        viewModels.Add(viewModel);
+                        lock (viewModelsLock)
+                        {
+                            viewModels.Add(viewModel);
+                        }
                     }
 
                     // The close, abort and progress checks run at most every 200 ms and only
@@ -370,7 +375,7 @@ public partial class MainWindow : Window
                 // Shell execution opens a document or folder path with its associated program.
                 processStartInfo.UseShellExecute = true;
 
-                Process process1 = new Process();
+                using Process process1 = new Process();
                 process1.StartInfo = processStartInfo;
                 process1.Start();
             }
@@ -392,9 +397,9 @@ public partial class MainWindow : Window
         // Paths are copied one per line.
         var substring1 = string.Join(Environment.NewLine, list1);
 
-        Clipboard.Clear();
         try
         {
+            Clipboard.Clear();
             Clipboard.SetText(substring1);
         }
         catch (System.Runtime.InteropServices.COMException)
