@@ -5,8 +5,9 @@ namespace Namespace1.Domain
     /// <summary>
     /// Turns the case and regex choices into one condition for StringSearchResult.Create. A plain
     /// search gets a culture comparison that is case-sensitive or ignores case. A regex gets
-    /// Multiline, so ^ and $ work on each line, plus IgnoreCase when case is not significant. An
-    /// invalid pattern throws an ApplicationException carrying a message for the user.
+    /// Multiline, so ^ and $ work on each line, plus IgnoreCase when case is not significant, and a
+    /// 15-second match timeout. An invalid pattern throws an ApplicationException carrying a
+    /// message for the user.
     /// </summary>
     public class StringSearchZyouken
     {
@@ -34,8 +35,8 @@ namespace Namespace1.Domain
             {
                 try
                 {
-                    if (isOomoziKomoziKubetu) Regex1 = new(searchWord, RegexOptions.Multiline);
-                    else Regex1 = new(searchWord, RegexOptions.IgnoreCase | RegexOptions.Multiline);
+                    if (isOomoziKomoziKubetu) Regex1 = new(searchWord, RegexOptions.Multiline, TimeSpan.FromSeconds(15));
+                    else Regex1 = new(searchWord, RegexOptions.IgnoreCase | RegexOptions.Multiline, TimeSpan.FromSeconds(15));
                 }
                 catch (RegexParseException ex)
                 {
