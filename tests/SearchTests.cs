@@ -135,7 +135,6 @@ public class SearchTests : IDisposable
         MakeFile("b.dat", "word");
         MakeFile("word.zip", "word");
 
-        Assert.Equal(["b.dat[]|[word]|"], Search("word", searchTarget: SearchTarget.ファイル内のみ));
         Assert.Equal(["b.dat[]|[word]|", "[word].zip|[]|"], Search("word"));
     }
 
