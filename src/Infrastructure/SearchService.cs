@@ -37,7 +37,7 @@ public class SearchService
         // anchor matches before \n but not before \r, so "abc$" would miss "abc\r\n".
         bool isSearchWordDollar = stringSearchZyouken1.IsSeikiHyougen && searchWord.Contains('$');
         string fullName = fileOrFolder.FullName;
-        string errorPosition = "";
+        string errorMessage = "";
         StringSearchResult? pathSearchResult = null;
         List<StringSearchResult> fileSearchResultList = [];
         try
@@ -45,10 +45,10 @@ public class SearchService
             // This assumes fullName starts with searchLocation. Example: root C:\work\ and
             // C:\work\src\.git\config give src\.git\config, which contains \.git\, while a
             // top-level .git\HEAD has no leading backslash and needs the StartsWith test.
-            string searchLocation2 = fullName.Substring(searchLocation.Length);
+            string soutaiPath = fullName.Substring(searchLocation.Length);
             if (isGitSystemFolderNaiZyogai)
             {
-                if (searchLocation2.Contains(@"\.git\") || searchLocation2.StartsWith(@".git\"))
+                if (soutaiPath.Contains(@"\.git\") || soutaiPath.StartsWith(@".git\"))
                 {
                     return [];
                 }
@@ -67,16 +67,13 @@ public class SearchService
             // index, so the path result is a zero-length hit at 0.
             if (searchWord == "")
             {
-                pathSearchResult = StringSearchResult.Create(stringSearchZyouken1, 0, searchLocation2);
-                List<ResultViewModel> resultViewModelListZZ = [];
-                var resultViewModelZZ = new ResultViewModel(searchLocation, fullName, "", pathSearchResult, 1, null);
-                resultViewModelListZZ.Add(resultViewModelZZ);
-                return resultViewModelListZZ;
+                pathSearchResult = StringSearchResult.Create(stringSearchZyouken1, 0, soutaiPath);
+                return [new ResultViewModel(searchLocation, fullName, "", pathSearchResult, 1, null)];
             }
             if (searchTarget1 != SearchTarget.ファイル内のみ)
             {
                 // pathSearchResult stays null when the relative path has no match.
-                pathSearchResult = StringSearchResult.Create(stringSearchZyouken1, 0, searchLocation2);
+                pathSearchResult = StringSearchResult.Create(stringSearchZyouken1, 0, soutaiPath);
             }
             if (searchTarget1 != SearchTarget.フォルダ名とファイル名のみ)
             {
@@ -117,10 +114,10 @@ public class SearchService
         {
             // Only ApplicationException is turned into row text; any other exception reaches the
             // caller.
-            errorPosition = ex.Message;
+            errorMessage = ex.Message;
         }
         // No path hit, no content hit and no error means the entry is not shown.
-        if (pathSearchResult == null && fileSearchResultList.Count == 0 && errorPosition == "")
+        if (pathSearchResult == null && fileSearchResultList.Count == 0 && errorMessage == "")
         {
             return [];
         }
@@ -128,7 +125,7 @@ public class SearchService
         if (fileSearchResultList.Count == 0)
         {
             List<ResultViewModel> resultViewModelList = [];
-            var resultViewModel = new ResultViewModel(searchLocation, fullName, errorPosition, pathSearchResult, 1, null);
+            var resultViewModel = new ResultViewModel(searchLocation, fullName, errorMessage, pathSearchResult, 1, null);
             resultViewModelList.Add(resultViewModel);
             return resultViewModelList;
         }
@@ -139,7 +136,7 @@ public class SearchService
             // error text.
             for (int i = 0; i < fileSearchResultList.Count; i++)
             {
-                var resultViewModel = new ResultViewModel(searchLocation, fullName, errorPosition, pathSearchResult, i + 1, fileSearchResultList[i]);
+                var resultViewModel = new ResultViewModel(searchLocation, fullName, errorMessage, pathSearchResult, i + 1, fileSearchResultList[i]);
                 resultViewModelList.Add(resultViewModel);
             }
             return resultViewModelList;
