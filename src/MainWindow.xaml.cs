@@ -72,7 +72,7 @@ public partial class MainWindow : Window
             // every radio button unchecked, and GetSearchTarget then falls back to ファイル内のみ.
             var searchTarget = (SearchTarget)Settings.Default.検索対象;
             AllRadioButton.IsChecked = searchTarget == SearchTarget.すべて;
-            FolderNameFileNameOnlyRadioButton.IsChecked = (searchTarget == SearchTarget.フォルダ名とファイル名のみ);
+            FolderNameFileNameOnlyRadioButton.IsChecked = searchTarget == SearchTarget.フォルダ名とファイル名のみ;
             FileNaiOnlyRadioButton.IsChecked = searchTarget == SearchTarget.ファイル内のみ;
             GitSystemFolderNaiZyogaiCheckBox.IsChecked = Settings.Default.gitシステムフォルダ内を除く;
 
@@ -226,19 +226,19 @@ public partial class MainWindow : Window
             // lower-cased. For example, "txt, .CS" becomes "txt   cs", which splits into txt, two
             // empty strings and cs, and gives the list .txt and .cs; empty text gives an empty
             // list.
-            string kakutyousiTextBox1_Text2 = KakutyousiTextBox.Text;
-            kakutyousiTextBox1_Text2 = kakutyousiTextBox1_Text2.Replace("\u3000", " ");
-            kakutyousiTextBox1_Text2 = kakutyousiTextBox1_Text2.Replace(",", " ");
-            kakutyousiTextBox1_Text2 = kakutyousiTextBox1_Text2.Replace(".", " ");
-            kakutyousiTextBox1_Text2 = kakutyousiTextBox1_Text2.ToLower();
-            List<string> kakutyousiList = kakutyousiTextBox1_Text2.Split(" ").Where(x => x != "").Select(x => "." + x).ToList();
+            string kakutyousiText = KakutyousiTextBox.Text;
+            kakutyousiText = kakutyousiText.Replace("\u3000", " ");
+            kakutyousiText = kakutyousiText.Replace(",", " ");
+            kakutyousiText = kakutyousiText.Replace(".", " ");
+            kakutyousiText = kakutyousiText.ToLower();
+            List<string> kakutyousiList = kakutyousiText.Split(" ").Where(x => x != "").Select(x => "." + x).ToList();
 
             var searchTarget1 = GetSearchTarget();
             var isGitSystemFolderNaiZyogai = GitSystemFolderNaiZyogaiCheckBox.IsChecked ?? false;
 
             // The entry list is built on the UI thread before the task starts, so its Count stays
             // fixed for the progress display.
-            List<System.IO.FileSystemInfo> fileOrFolders = FileCommon.GetFileOrFolders(searchLocation);
+            List<FileSystemInfo> fileOrFolders = FileCommon.GetFileOrFolders(searchLocation);
 
             ObservableCollection<ResultViewModel> viewModels = [];
 
@@ -254,12 +254,12 @@ public partial class MainWindow : Window
 
             await Task.Run(() =>
             {
-                int subete1 = 0;
+                int syoriKensuu = 0;
                 var stopwatch1 = Stopwatch.StartNew();
 
                 foreach (var fileOrFolder in fileOrFolders)
                 {
-                    subete1++;
+                    syoriKensuu++;
                     foreach (var viewModel in SearchService.Search(fileOrFolder, searchLocation, searchWord, stringSearchZyouken1, kakutyousiList, searchTarget1, isGitSystemFolderNaiZyogai))
                     {
                         lock (viewModelsLock)
@@ -288,7 +288,7 @@ public partial class MainWindow : Window
 
                         // The status box belongs to the UI thread, so the update is marshalled
                         // there; it shows entries started so far over the total, such as 120/3000.
-                        Dispatcher.Invoke(() => { DisplaySinkouStatus("検索中..." + subete1.ToString() + "/" + fileOrFolders.Count); });
+                        Dispatcher.Invoke(() => { DisplaySinkouStatus("検索中..." + syoriKensuu.ToString() + "/" + fileOrFolders.Count); });
                     }
                 }
             });
@@ -337,16 +337,16 @@ public partial class MainWindow : Window
     {
         // If the current item is not among the selected rows, the selection is reset to it, so the
         // focused row and the rows that Open and Copy act on agree.
-        bool b = false;
+        bool isCurrentItemSelected = false;
         foreach (object? item in ResultDataGrid.SelectedItems)
         {
             if (item == ResultDataGrid.CurrentItem)
             {
-                b = true;
+                isCurrentItemSelected = true;
             }
         }
 
-        if (!b)
+        if (!isCurrentItemSelected)
         {
             ResultDataGrid.SelectedItem = ResultDataGrid.CurrentItem;
         }
@@ -395,12 +395,12 @@ public partial class MainWindow : Window
         }
 
         // Paths are copied one per line.
-        var substring1 = string.Join(Environment.NewLine, list1);
+        var pathText = string.Join(Environment.NewLine, list1);
 
         try
         {
             Clipboard.Clear();
-            Clipboard.SetText(substring1);
+            Clipboard.SetText(pathText);
         }
         catch (System.Runtime.InteropServices.COMException)
         {
