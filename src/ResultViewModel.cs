@@ -87,8 +87,7 @@ public class ResultViewModel
                 return "";
             }
 
-            var substring1 = FullPath.Substring(_searchLocation.Length + _soutaiPathSearchResult.GaitouPos + _soutaiPathSearchResult.GaitouString.Length);
-            return substring1;
+            return FullPath.Substring(_searchLocation.Length + _soutaiPathSearchResult.GaitouPos + _soutaiPathSearchResult.GaitouString.Length);
         }
     }
 

@@ -55,8 +55,8 @@ namespace Namespace1.Infrastructure
             string bx = b.FullName;
             // Folders get a trailing backslash so their last segment looks like a folder segment
             // below.
-            if ((a as FileInfo) is null) ax += @"\";
-            if ((b as FileInfo) is null) bx += @"\";
+            if (a is not FileInfo) ax += @"\";
+            if (b is not FileInfo) bx += @"\";
 
 
             // 同一フォルダにファイルあるかフォルダあるか判定（同一フォルダ判定させるため）
