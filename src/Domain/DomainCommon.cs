@@ -13,18 +13,18 @@ namespace Namespace1.Domain
         /// </summary>
         public static string GetProductVersion(Assembly assembly1)
         {
-            var ver = assembly1.GetCustomAttribute<AssemblyInformationalVersionAttribute>();
-            if (ver == null)
+            var versionAttribute = assembly1.GetCustomAttribute<AssemblyInformationalVersionAttribute>();
+            if (versionAttribute == null)
             {
                 return "";
             }
-            string ver2 = ver.InformationalVersion;
-            int plusIndex = ver2.IndexOf('+');
+            string version = versionAttribute.InformationalVersion;
+            int plusIndex = version.IndexOf('+');
             if (plusIndex != -1)
             {
-                return ver2.Substring(0, plusIndex);
+                return version.Substring(0, plusIndex);
             }
-            return ver.InformationalVersion;
+            return version;
         }
 
     }

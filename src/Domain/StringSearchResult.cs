@@ -22,11 +22,11 @@ namespace Namespace1.Domain
 
         public static StringSearchResult? Create(StringSearchZyouken zyouken, int startIndex, string string1)
         {
-            int startIndex2, length;
+            int gaitouPos, length;
             if (zyouken.Regex1 == null)
             {
-                startIndex2 = string1.IndexOf(zyouken.SearchWord, startIndex, zyouken.StringComparison1);
-                if (startIndex2 == -1)
+                gaitouPos = string1.IndexOf(zyouken.SearchWord, startIndex, zyouken.StringComparison1);
+                if (gaitouPos == -1)
                 {
                     return null;
                 }
@@ -44,23 +44,23 @@ namespace Namespace1.Domain
                 }
                 if (!reMatch.Success) return null;
                     
-                startIndex2 = reMatch.Index;
+                gaitouPos = reMatch.Index;
                 length = reMatch.Length;
             }
             var result = new StringSearchResult
             {
-                GaitouPos = startIndex2,
-                GaitouString = string1.Substring(startIndex2, length),
+                GaitouPos = gaitouPos,
+                GaitouString = string1.Substring(gaitouPos, length),
             };
             // Example: a 3-character hit at 4 in a 20-character string gives befStart -6, clamped
             // to 0, so BeforeString holds 4 characters. afLen is 13, capped to 10, so AfterString
             // runs from 7 to 16.
-            int befStart = startIndex2 - 10;
+            int befStart = gaitouPos - 10;
             if (befStart < 0) befStart = 0;
-            result.BeforeString = string1.Substring(befStart, startIndex2 - befStart);
-            var afLen = string1.Length - length - startIndex2;
+            result.BeforeString = string1.Substring(befStart, gaitouPos - befStart);
+            var afLen = string1.Length - length - gaitouPos;
             if (afLen > 10) afLen = 10;
-            result.AfterString = string1.Substring(startIndex2 + length, afLen);
+            result.AfterString = string1.Substring(gaitouPos + length, afLen);
             return result;
         }
     }
