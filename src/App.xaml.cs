@@ -35,12 +35,11 @@ public partial class App : Application
     /// </summary>
     private void Application_DispatcherUnhandledException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)
     {
-        Exception exception1 = e.Exception;
-        if (exception1 is ApplicationException)
+        if (e.Exception is ApplicationException)
         {
             string message = "操作に失敗しました。";
 
-            UiCommon.ShowErrorMessage(null, message, exception1);
+            UiCommon.ShowErrorMessage(null, message, e.Exception);
 
             e.Handled = true;
             return;
@@ -53,11 +52,9 @@ public partial class App : Application
         // code 2.
         e.SetObserved();
 
-        var exception1 = e.Exception;
-
         string message = "申し訳ありません。" + "エラーが発生したためアプリを終了します(バックグランドスレッドでの発生)。";
 
-        UiCommon.ShowErrorMessage(null, message, exception1);
+        UiCommon.ShowErrorMessage(null, message, e.Exception);
 
         Environment.Exit(2);
     }
